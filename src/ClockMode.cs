@@ -1,0 +1,9 @@
+/// <summary>
+/// How the clock advances: running, set by hand, or time travel.
+/// </summary>
+public enum ClockMode
+{
+	Run,
+	Manual,
+	TimeTravel
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace DigitalOpus.MB.Core{
+	/// <summary>
+	/// How second UV channels for lightmaps are handled.
+	/// </summary>
+	public enum MB2_LightmapOptions{preserve_current_lightmapping,ignore_UV2,copy_UV2_unchanged,generate_new_UV2_layout}
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class DisableOnAwake : MonoBehaviour {
+    void Awake() {
+        this.gameObject.SetActive(false);
+    }
+}

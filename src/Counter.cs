@@ -150,7 +150,7 @@ public class Counter : Widget
 
     private void Update()
     {
-        if (mode == WidgetMode.Idle)
+        if (mode == WidgetMode.Unrevealed)
         {
             return;
         }

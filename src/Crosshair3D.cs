@@ -35,7 +35,7 @@ public class Crosshair3D : MonoBehaviour, IPointer
         InitializeUvs();
 
         MeshRenderer r = gameObject.GetComponent<MeshRenderer>();
-        r.enabled = false;
+        r.enabled = PlayerPrefs.GetInt(enabledCrosshairKey, 0) == 1;
     }
 
     private void InitializeUvs()

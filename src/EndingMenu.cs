@@ -25,6 +25,7 @@ public class EndingMenu : MonoBehaviour {
 	}
 
     public void Toggle() {
+        if (isOpen) Close(); else Open();
     }
 
     public void Close() {

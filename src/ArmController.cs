@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class ArmController : MonoBehaviour
+{
+    public void TriggerStep(string step)
+    {
+        GetComponent<Animator>().SetTrigger(step);
+    }
+}

@@ -1,0 +1,7 @@
+public class ContinueText : TextCrawler
+{
+    public void BeginText()
+    {
+        enabled = true;
+    }
+}

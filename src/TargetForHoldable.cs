@@ -1,0 +1,4 @@
+public class TargetForHoldable : NukeObject
+{
+    public virtual bool CanBeUsedByHeld(UseContext useContext) => false;
+}

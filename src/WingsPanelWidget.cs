@@ -1,0 +1,8 @@
+public class WingsPanelWidget : Widget
+{
+    public void InsertDiamond()
+    {
+        DefaultUseEffects();
+        Lock();
+    }
+}

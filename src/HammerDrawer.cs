@@ -1,9 +1,3 @@
 public class HammerDrawer : Widget
 {
-    public Hammer hammer;
-
-    protected override void OnRevealBegin()
-    {
-        hammer.Reveal();
-    }
 }

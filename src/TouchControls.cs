@@ -126,12 +126,12 @@ public class TouchControls : MonoBehaviour
                 {
                     if (touch.deltaPosition.sqrMagnitude > 16.0f || Time.time - pressStartTime > m_touchPressDelay)
                     {
-                        if (!useGyroLook && IsLookAllowed)
+                        if (!useGyroLook)
                         {
                             m_hasMoved = true;
                             m_tapCoordinates = new Vector3(touch.position.x, touch.position.y, Camera.main.nearClipPlane);
 
-                            if (!m_crosshair.IsGrabbed)
+                            if (!m_crosshair.IsGrabbed && IsLookAllowed)
                             {
                                 float fovScale = FOVScale;
                                 int yawScale = 1500;

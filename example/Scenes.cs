@@ -74,7 +74,9 @@ public static class Scenes
     {
         var go = O(name, parent, pos, typeof(Animator), typeof(AudioSource));
         if (box) Add<BoxCollider>(go).size = Vector3.one * .06f;
-        go.GetComponent<AudioSource>().clip = Clip(name + "Sound", .5f);
+        var sound = go.GetComponent<AudioSource>();
+        sound.clip = Clip(name + "Sound", .5f);
+        sound.playOnAwake = false;
         var w = Add<T>(go);
         w.animator = go.GetComponent<Animator>();
         w.audioSource = go.GetComponent<AudioSource>();

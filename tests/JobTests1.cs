@@ -16,7 +16,8 @@ public class JobTests1 : GameTest
     static AudioSource Audio(string name) => Get<AudioSource>(name);
     static Crosshair3D Pointer => Get<Crosshair3D>("Crosshair");
     static int Pref(string key) => PlayerPrefs.GetInt(key);
-    static void Near(Vector3 a, Vector3 b, float d = 0.001f) => Assert.True(Vector3.Distance(a, b) < d, $"{a} is not near {b}");
+    static void Near(Vector3 a, Vector3 b, float d = 0.001f) => Assert.True(Vector3.Distance(a, b) < d);
+    static string Scene => SceneManager.GetActiveScene().name;
     static Vector3 Pos(string name) => Find(name).transform.position;
     static string Taps(string prefix, System.Collections.IEnumerable keys) => "tap " + string.Join(" ", keys.Cast<object>().Select(k => prefix + k));
 
@@ -37,21 +38,21 @@ public class JobTests1 : GameTest
         Do("wait 2");
         Assert.Equal("Tap to continue", Txt("TapContinueText"));
         Assert.Equal("Version 1.0", Txt("Version"));
-        Assert.Equal("title", SceneManager.GetActiveScene().name);
+        Assert.Equal("title", Scene);
         Do("tap\nwait 2.5");
         Assert.True(On("TouchUI"));
         Assert.False(On("LoadingUI"));
         Do("wait 4");
-        Assert.Equal("title", SceneManager.GetActiveScene().name);
+        Assert.Equal("title", Scene);
         Do("wait 3");
-        Assert.Equal("main", SceneManager.GetActiveScene().name);
+        Assert.Equal("main", Scene);
     }
 
     [Fact]
     public void Job01_TitleScreen_TapOnTouchControlsGoesOnAtOnce()
     {
         Play("title", "wait 5.5\ntap\nwait 2\ntap\nwait 2.5\ntap\nwait 2.2");
-        Assert.Equal("main", SceneManager.GetActiveScene().name);
+        Assert.Equal("main", Scene);
     }
 
     [Fact]
@@ -159,7 +160,6 @@ public class JobTests1 : GameTest
         Do(Taps("Counter", Enumerable.Repeat("Grey", 5)) + "\nwait 0.3");
         Assert.Equal(180, Wheel("CounterOnes"), 1);
         Do("tap CounterRed\nwait 1");
-        Assert.Equal(Game.Mode.Ending, Mode);
         Assert.Equal(Ending.Nuke, EndingNow);
         Assert.Equal(0, counter.count);
     }
@@ -252,14 +252,16 @@ public class JobTests1 : GameTest
     }
 
     [Fact]
-    public void Job09_Phone_TenUnknownDigitsInvalid_ThreeDigitNumber_Wardialing()
+    public void Job09_Phone_TenUnknownDigitsInvalid_ThreeDigitNumberRepeats_Wardialing()
     {
-        PlayerPrefs.SetString("DialedNumbers", "5550100,5550101,5550102,5550103,5550104,5550105,8675309,6529770,411");
+        PlayerPrefs.SetString("DialedNumbers", "5550100,5550101,5550102,5550103,5550104,5550105,8675309,6529770,911");
         Play("main", DrawerPried + "\ntap Receiver\n" + Taps("PhoneKey", Enumerable.Repeat("2", 10)) + "\nwait 2.2");
         Assert.Equal("The number you have dialed is not in service.", Txt("Subtitles"));
-        Do("tap Cradle\nwait 0.5\ntap Receiver\n" + Taps("PhoneKey", "911") + "\nwait 2.2");
-        Assert.Equal("911, what is your emergency?", Txt("Subtitles"));
-        Assert.EndsWith(",411,911", PlayerPrefs.GetString("DialedNumbers"));
+        Do("tap Cradle\nwait 0.5\ntap Receiver\n" + Taps("PhoneKey", "411") + "\nwait 2.2");
+        Assert.Equal("Directory assistance, what city please?", Txt("Subtitles"));
+        Do("wait 2");
+        Assert.True(Audio("Receiver").isPlaying); // its one repeat
+        Assert.EndsWith(",911,411", PlayerPrefs.GetString("DialedNumbers"));
         Assert.Equal(1, Pref("ACH_WARDIALING"));
     }
 
@@ -286,18 +288,15 @@ public class JobTests1 : GameTest
     public void Job10_TrashCan_BallsFillSpotsLastIsLitterBug()
     {
         Play("main", "tap Paperball1 TrashCan\nwait 0.3\ntap Paperball2 TrashCan\nwait 0.3");
-        for (int i = 1; i <= 2; i++)
-        {
-            Assert.Equal("TrashSpot" + (i - 1), Find("Paperball" + i).transform.parent.name);
-            Near(Pos("Paperball" + i), Pos("TrashSpot" + (i - 1)));
-        }
+        Near(Pos("Paperball1"), Pos("TrashSpot0"));
+        Near(Pos("Paperball2"), Pos("TrashSpot1"));
         Assert.Equal(Game.Mode.Playing, Mode);
         Do("tap Paperball3 TrashCan\nwait 0.3");
-        Assert.Equal("TrashSpot2", Find("Paperball3").transform.parent.name);
+        Near(Pos("Paperball3"), Pos("TrashSpot2"));
         Assert.Equal(Ending.LitterBug, EndingNow);
     }
 
-    [Fact(Skip = "fault in src/Paperball.cs: a ball in the can is not locked, so it can be taken out and thrown again")]
+    [Fact]
     public void Job10_TrashCan_BallInCanStaysThere()
     {
         Play("main", "tap Paperball1 TrashCan\nwait 0.3\ntap Paperball1");

@@ -63,11 +63,11 @@ public class JobTests2 : GameTest
         var e = Assert.Single(Recorder.recorded);
         Assert.Equal("EndingReward", e.Key);
         Assert.Equal("Nuke", e.Value["ending"]);
-        Assert.True(Find("PosterShowcase").activeSelf);
+        Assert.True(Find("PosterShowcase").activeSelf && Find("PosterNuke_GHOST").activeSelf);
         Assert.Same(Asset("NukePosterMesh"), Get<MeshFilter>("ShowcaseMesh").sharedMesh);
         Do("tap\nwait 1.5");
         Assert.Equal(Game.Mode.EndingFinished, Mode);
-        Assert.False(Find("PosterShowcase").activeSelf);
+        Assert.False(Find("PosterShowcase").activeSelf || Find("PosterNuke_GHOST").activeSelf);
         Assert.True(Find("PosterNuke").activeSelf);
         Assert.Same(Asset("LightOn"), Get<MeshRenderer>("LightNuke").sharedMaterial);
     }
@@ -234,16 +234,17 @@ public class JobTests2 : GameTest
     {
         Play("main", "call ColorCorrection SetLUT SepiaLUT 0");
         Assert.Equal(1f, G("_LutInterpolation"));
+        Assert.Same(Asset("SepiaLUT"), Tex("_LutB"));
+        Do("call ColorCorrection SetLUT SepiaLUT 0");
+        Assert.Equal(1f, G("_LutInterpolation"));
+        Assert.Same(Asset("NeutralLUT"), Tex("_LutA"));
         Do("call ColorCorrection SetLUT NightLUT 0");
         Assert.Equal(0f, G("_LutInterpolation"));
         Assert.Same(Asset("NightLUT"), Tex("_LutA"));
-        Do("call ColorCorrection SetLUT SepiaLUT 0");
-        Assert.Equal(1f, G("_LutInterpolation"));
-        Assert.Same(Asset("NightLUT"), Tex("_LutA"));
         new GameObject("NoNeutral").AddComponent<ColorCorrection>();
         Assert.Contains("missing neutral LUT", log.ToString());
-        Do("call ColorCorrection SetLUT NightLUT 0");
-        Assert.Equal(1f, G("_LutInterpolation"));
+        Do("call ColorCorrection SetLUT SepiaLUT 0");
+        Assert.Equal(0f, G("_LutInterpolation"));
         VRSettings.enabled = true;
         try
         {
@@ -257,7 +258,9 @@ public class JobTests2 : GameTest
     [Fact]
     public void Job25_SceneLighting_ThemesEffectsFogAndDynamicLight()
     {
-        Play("main", "call SceneLighting StartDarkRoom\nwait 0.6");
+        Play("main");
+        Assert.False(Find("BlacklightDecals").activeSelf);
+        Do("call SceneLighting StartDarkRoom\nwait 0.6");
         var light = Find("Dynamic Directional Light");
         Assert.Equal(1f, G("_LightmapTransition"));
         Assert.Same(Asset("DarkRoomLightmap"), Tex("_LightmapB"));
@@ -314,8 +317,10 @@ public class JobTests2 : GameTest
     [Fact]
     public void Job27_AmbientSound_DelayedRandomLoop_OneShotsAroundSpot()
     {
-        Play("main", "wait 4");
+        Play("main", "wait 0.5");
         var hum = Get<AudioSource>("AmbientHum");
+        Assert.False(hum.isPlaying);
+        Do("wait 3.5");
         Assert.False(hum.isPlaying);
         Do("wait 2.6");
         Assert.True(hum.isPlaying && !hum.loop);

@@ -1,5 +1,4 @@
 using System.Linq;
-using DG.Tweening;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.SceneManagement;
@@ -112,6 +111,7 @@ public class JobTests2 : GameTest
     {
         Play("main", "call EndingMenu DoEnding 3\ntap ResetSwitch");
         Assert.Equal(Game.Mode.Ending, Mode);
+        // a prefab of an ending that lets any use through
         var holder = new GameObject("Held");
         holder.SetActive(false);
         var allow = new GameObject("AllowAll");
@@ -157,6 +157,7 @@ public class JobTests2 : GameTest
         Assert.Equal(PauseMenu.PauseMenuColor, Camera.main.backgroundColor);
         Do("call PauseMenu OnInvertPress\ncall PauseMenu OnSubtitlesPress");
         Assert.Equal("Swipe Up Looks Up", Get<Text>("InvertPromptText").text);
+        Assert.Equal(1, PlayerPrefs.GetInt("InvertControls"));
         Assert.Equal("Subtitles Off", Get<Text>("SubtitlesPromptText").text);
         Assert.Equal(0, PlayerPrefs.GetInt("ShowSubtitles", 1));
         Do("call PauseMenu OnDeleteDown\nwait 1\ncall PauseMenu OnDeleteUp\nwait 1.5");
@@ -183,7 +184,7 @@ public class JobTests2 : GameTest
         Do("wait 1.7");
         Assert.Equal("", Sub);
         Do("key Escape\ncall PauseMenu OnSubtitlesPress\ncall PauseMenu OnResumePress\nwait 1");
-        Assert.Equal("Delivery", Get<AudioSource>("Dialog").clip.name);
+        Assert.Equal("Delivery", Get<AudioSource>("Dialog").clip.name); // the next line played, unshown
         Assert.Equal("", Sub);
     }
 
@@ -328,7 +329,7 @@ public class JobTests2 : GameTest
         Assert.InRange(birds.oneShots.Count, 2, 4);
         Assert.All(birds.oneShots, c => Assert.StartsWith("Chirp", c.name));
         Assert.InRange(Vector3.Distance(birds.transform.position, new Vector3(0, 1, 4)), .001f, 1f);
-        Assert.InRange(birds.pitch, .9f, 1.1f);
+        Assert.InRange(Mathf.Abs(birds.pitch - 1), 1e-4f, .1f);
     }
 
     [Fact]
@@ -398,7 +399,8 @@ public class JobTests2 : GameTest
         Assert.True(hamster.GetCurrentAnimatorStateInfo(0).IsName("Run"));
         Do("call Hamster Escape\nwait 1.6");
         Assert.True(hamster.GetCurrentAnimatorStateInfo(0).IsName("Escape"));
-        Assert.StartsWith("Squeak", Get<AudioSource>("HamsterModel").clip.name);
+        var squeak = Get<AudioSource>("HamsterModel");
+        Assert.True(squeak.isPlaying && squeak.clip.name.StartsWith("Squeak"));
         Do("wait 2");
         Assert.False(Find("Hamster").activeSelf);
         Do("call Hamster Restart");

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum AudioRolloffMode { Logarithmic, Linear, Custom }
+    public enum AudioRolloffMode { Logarithmic }
 
     public class AudioClip : Object
     {
@@ -25,7 +25,6 @@ namespace UnityEngine
         [NonSerialized] float start;
 
         public bool isPlaying => playing && live && clip && (loop || Time.time - start < clip.length);
-        public float time { get => isPlaying ? (Time.time - start) % clip.length : 0; set => start = Time.time - value; }
         public void Play() { playing = true; start = Time.time; }
         public void Stop() => playing = false;
         public void PlayOneShot(AudioClip clip, float volumeScale = 1) => oneShots.Add(clip);

@@ -7,8 +7,8 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    public enum HideFlags { None = 0, DontSave = 52 }
-    public enum Space { World, Self }
+    public enum HideFlags { DontSave = 52 }
+    public enum Space { Self }
 
     public class Object
     {
@@ -31,21 +31,11 @@ namespace UnityEngine
             else if (obj is Component c) c.Kill();
             else if (obj) obj.destroyed = true;
         }
-        public static void DontDestroyOnLoad(Object obj) =>
-            ((obj as GameObject) ?? ((Component)obj).gameObject).transform.root.gameObject.dontDestroy = true;
 
         public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
         public static T[] FindObjectsOfType<T>() where T : Object =>
             EngineLoop.all.Where(g => g.activeInHierarchy).SelectMany(g => g.comps.Cast<Object>().Prepend(g)).OfType<T>().ToArray();
 
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            var c = Instantiate(original);
-            var t = (c as GameObject)?.transform ?? ((Component)(Object)c).transform;
-            t.position = position;
-            t.rotation = rotation;
-            return c;
-        }
         public static T Instantiate<T>(T original, Transform parent = null) where T : Object
         {
             var src = (original as GameObject) ?? ((Component)(Object)original).gameObject;
@@ -127,7 +117,7 @@ namespace UnityEngine
     public class GameObject : Object
     {
         [NonSerialized] internal List<Component> comps = new List<Component>();
-        [NonSerialized] internal bool self = true, dontDestroy;
+        [NonSerialized] internal bool self = true;
         public string tag = "Untagged";
         public int layer;
         public Transform transform { get; }
@@ -144,7 +134,6 @@ namespace UnityEngine
         public GameObject gameObject => this;
         public bool activeSelf => self;
         public bool activeInHierarchy => !destroyed && self && (transform.p == null || transform.p.gameObject.activeInHierarchy);
-        public bool CompareTag(string t) => tag == t;
 
         public void SetActive(bool value)
         {
@@ -206,7 +195,6 @@ namespace UnityEngine
 
         public static GameObject Find(string name) => EngineLoop.all.FirstOrDefault(g => g.name == name && g.activeInHierarchy);
         public static GameObject[] FindGameObjectsWithTag(string tag) => EngineLoop.all.Where(g => g.tag == tag && g.activeInHierarchy).ToArray();
-        public static GameObject FindWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
     }
 
     public class Component : Object
@@ -217,13 +205,11 @@ namespace UnityEngine
         public override string name { get => go.name; set => go.name = value; }
         public string tag { get => go.tag; set => go.tag = value; }
         public bool CompareTag(string t) => go.tag == t;
-        public Component GetComponent(Type t) => go.GetComponent(t);
         public T GetComponent<T>() => go.GetComponent<T>();
         public T[] GetComponents<T>() => go.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>(bool includeInactive = false) => go.GetComponentInParent<T>(includeInactive);
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) => go.GetComponentsInParent<T>(includeInactive);
 
         internal virtual void Wake() { }
         internal virtual void Sleep(bool deactivating) { }
@@ -252,7 +238,6 @@ namespace UnityEngine
                 else if (gameObject.activeInHierarchy) Wake();
             }
         }
-        public bool isActiveAndEnabled => live;
 
         internal virtual void Send(string message, params object[] args) { }
         internal override void Wake()
@@ -311,7 +296,6 @@ namespace UnityEngine
         public Coroutine StartCoroutine(string methodName, object value = null)
         {
             var c = StartCoroutine((IEnumerator)Find(GetType(), methodName).Invoke(this, value == null ? null : new[] { value }));
-            if (c != null) c.method = methodName;
             return c;
         }
         void Stop(Func<Coroutine, bool> match)
@@ -320,14 +304,10 @@ namespace UnityEngine
                 if (c.owner == this && match(c)) c.done = true;
         }
         public void StopCoroutine(Coroutine routine) => Stop(c => c == routine);
-        public void StopCoroutine(IEnumerator routine) => Stop(c => c.e == routine);
-        public void StopCoroutine(string methodName) => Stop(c => c.method == methodName);
         public void StopAllCoroutines() => Stop(c => true);
 
         public void Invoke(string methodName, float time) => EngineLoop.invokes.Add((this, methodName, Time.time + time));
         public void CancelInvoke(string methodName) => EngineLoop.invokes.RemoveAll(i => i.b == this && i.m == methodName);
-        public void CancelInvoke() => EngineLoop.invokes.RemoveAll(i => i.b == this);
-        public bool IsInvoking(string methodName) => EngineLoop.invokes.Exists(i => i.b == this && i.m == methodName);
     }
 
     public class YieldInstruction { }
@@ -345,7 +325,6 @@ namespace UnityEngine
         internal bool done;
         internal int frame, phase;
         internal float until;
-        internal string method;
     }
 
     public class Transform : Component, IEnumerable
@@ -409,7 +388,6 @@ namespace UnityEngine
 
         public void LookAt(Vector3 worldPosition, Vector3 worldUp) => rotation = Quaternion.LookRotation(worldPosition - position, worldUp);
         public void LookAt(Vector3 worldPosition) => LookAt(worldPosition, Vector3.up);
-        public void LookAt(Transform target) => LookAt(target.position);
         public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
         {
             var q = Quaternion.Euler(eulers);
@@ -419,7 +397,6 @@ namespace UnityEngine
         public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z));
 
         public Transform root => p ? p.root : this;
-        public int childCount => kids.Count;
         public Transform GetChild(int index) => kids[index];
         public Transform Find(string n)
         {
@@ -548,7 +525,7 @@ namespace UnityEngine
 
         internal static void SwitchScene()
         {
-            foreach (var g in all.Where(g => g.transform.p == null && !g.dontDestroy).ToArray()) g.Kill();
+            foreach (var g in all.Where(g => g.transform.p == null).ToArray()) g.Kill();
         }
     }
 }

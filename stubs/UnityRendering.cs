@@ -5,17 +5,17 @@ using UnityEngine.Experimental.Director;
 
 namespace UnityEngine
 {
-    public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
-    public enum FogMode { Linear = 1, Exponential, ExponentialSquared }
-    public enum ColorSpace { Uninitialized = -1, Gamma, Linear }
-    public enum LightType { Spot, Directional, Point, Area }
-    public enum LightShadows { None, Hard, Soft }
-    public enum TextureFormat { RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+    public enum CameraClearFlags { Skybox = 1, SolidColor = 2 }
+    public enum FogMode { Linear = 1, ExponentialSquared }
+    public enum ColorSpace { Gamma, Linear }
+    public enum LightType { Directional, Point }
+    public enum LightShadows { None }
+    public enum TextureFormat { RGBA32 = 4 }
 
     public class Camera : Behaviour
     {
         internal static readonly RenderTexture screen = new RenderTexture(1280, 720, 24);
-        public float fieldOfView = 60, nearClipPlane = 0.3f, farClipPlane = 1000;
+        public float fieldOfView = 60, nearClipPlane = 0.3f;
         public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0);
         public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
 
@@ -44,12 +44,11 @@ namespace UnityEngine
         public Collider collider;
         public Vector3 point, normal;
         public float distance;
-        public Transform transform => collider ? collider.transform : null;
     }
 
     public class Collider : Component
     {
-        public bool enabled = true, isTrigger;
+        public bool enabled = true;
         internal virtual bool Cast(Ray ray, float radius, ref RaycastHit hit) => false;
     }
 
@@ -100,7 +99,6 @@ namespace UnityEngine
             hitInfo = default;
             return false;
         }
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity) => SphereCast(ray, 0, out hitInfo, maxDistance);
     }
 
     public class Shader : Object
@@ -122,7 +120,6 @@ namespace UnityEngine
         public Shader shader;
         readonly Dictionary<string, float> floats = new Dictionary<string, float>();
         readonly Dictionary<string, Color> colors = new Dictionary<string, Color> { ["_Color"] = Color.white };
-        readonly Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
 
         public Material(Shader shader) { this.shader = shader; name = ""; }
         public Material(Material source)
@@ -131,15 +128,11 @@ namespace UnityEngine
             name = source.name;
             floats = new Dictionary<string, float>(source.floats);
             colors = new Dictionary<string, Color>(source.colors);
-            textures = new Dictionary<string, Texture>(source.textures);
         }
         public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
         public void SetFloat(string name, float value) => floats[name] = value;
-        public float GetFloat(string name) => floats.TryGetValue(name, out var v) ? v : 0;
         public void SetColor(string name, Color value) => colors[name] = value;
         public Color GetColor(string name) => colors.TryGetValue(name, out var v) ? v : default;
-        public void SetTexture(string name, Texture value) => textures[name] = value;
-        public Texture GetTexture(string name) => textures.TryGetValue(name, out var v) ? v : null;
     }
 
     public class Texture : Object { public int width, height; }
@@ -198,11 +191,6 @@ namespace UnityEngine
             get => mats.Length > 0 ? mats[0] : null;
             set { if (mats.Length == 0) mats = new Material[1]; mats[0] = value; }
         }
-        public Material[] materials
-        {
-            get { for (int i = 0; i < mats.Length; i++) Own(i); return (Material[])mats.Clone(); }
-            set => sharedMaterials = value;
-        }
         public Material[] sharedMaterials { get => (Material[])mats.Clone(); set => mats = (Material[])value.Clone(); }
     }
     public class MeshRenderer : Renderer { }
@@ -211,7 +199,7 @@ namespace UnityEngine
     public class Light : Behaviour
     {
         public Color color = Color.white;
-        public float intensity = 1, range = 10;
+        public float intensity = 1;
         public LightType type = LightType.Point;
         public LightShadows shadows;
         public int cullingMask = -1;
@@ -285,7 +273,6 @@ namespace UnityEngine
             this.normalizedTime = float.IsNegativeInfinity(normalizedTime) ? 0 : normalizedTime;
         }
         public void SetTrigger(string name) => Play(name);
-        public void ResetTrigger(string name) { }
         public void SetInteger(string name, int value) => ints[name] = value;
         public int GetInteger(string name) => ints.TryGetValue(name, out var v) ? v : 0;
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) =>

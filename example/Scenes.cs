@@ -374,7 +374,7 @@ public static class Scenes
             "counterCodes", new[] { (5, Ending.Nuke), (23, Ending.Illuminati), (276, Ending.YinYang), (666, Ending.HappyDemon) }
                 .Select(c => new Game.CounterCode { value = c.Item1, ending = c.Item2 }).ToArray(),
             "keypadCodes", new[] { (Game.ScreenInputMode.PianoKeypad, "CEGC", Ending.Pentagram), (Game.ScreenInputMode.PianoKeypad, "EDCDEEE", Ending.Panda),
-                (Game.ScreenInputMode.RGBYPanel, "RGBY", Ending.Rocket), (Game.ScreenInputMode.RomanNumeral, "123", Ending.DeathStar),
+                (Game.ScreenInputMode.RGBYPanel, "RGBY", Ending.Rocket), (Game.ScreenInputMode.RomanNumeral, "312213", Ending.DeathStar),
                 (Game.ScreenInputMode.TenDigitKeypad, "427", Ending.StanleyParable), (Game.ScreenInputMode.TenDigitKeypad, "1138", Ending.BlackHole),
                 (Game.ScreenInputMode.TimeMachineKeypad, "1984", Ending.Poltergeist) }
                 .Select(c => new Game.KeypadCode { mode = c.Item1, code = c.Item2, ending = c.Item3 }).ToArray());

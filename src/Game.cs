@@ -208,6 +208,7 @@ public class Game : MonoBehaviour
     public IEnumerator Restart()
     {
         RemoveEnding();
+        SceneLighting.ResetLighting();
         var widgets = new List<Widget>();
         foreach (var obj in FindObjectsOfType<NukeObject>())
             if (obj.OnRestartScene() && obj is Widget widget)
@@ -215,7 +216,6 @@ public class Game : MonoBehaviour
         while (widgets.Exists(w => w.IsRestarting))
             yield return null;
 
-        SceneLighting.ResetLighting();
         screen.ManualRestart();
         screenInputs.Clear();
         perfectionistPresses = 0;

@@ -126,12 +126,12 @@ public class TouchControls : MonoBehaviour
                 {
                     if (touch.deltaPosition.sqrMagnitude > 16.0f || Time.time - pressStartTime > m_touchPressDelay)
                     {
-                        if (!useGyroLook)
+                        if (!useGyroLook && IsLookAllowed)
                         {
                             m_hasMoved = true;
                             m_tapCoordinates = new Vector3(touch.position.x, touch.position.y, Camera.main.nearClipPlane);
 
-                            if (!m_crosshair.IsGrabbed && IsLookAllowed)
+                            if (!m_crosshair.IsGrabbed)
                             {
                                 float fovScale = FOVScale;
                                 int yawScale = 1500;

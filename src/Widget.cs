@@ -10,7 +10,7 @@ public class Widget : TargetForHoldable, IManipulatable
     public Toggler toggler;
     protected WidgetMode startMode;
 
-    public bool IsRevealed => mode > WidgetMode.Revealing;
+    public bool IsRevealed => mode > WidgetMode.Revealing && mode != WidgetMode.Locked;
     public bool IsRestarting { get; private set; }
 
     protected virtual void Start()
@@ -33,8 +33,6 @@ public class Widget : TargetForHoldable, IManipulatable
 
     public override bool OnRestartScene()
     {
-        // never revealed: nothing to undo
-        if (mode == WidgetMode.Unrevealed) return false;
         IsRestarting = true;
         OnRestartBegin();
         TriggerAnimation(GetRestartTrigger(), GetRestartState(), null, () => { mode = startMode; OnRestartEnd(); IsRestarting = false; });
@@ -65,7 +63,7 @@ public class Widget : TargetForHoldable, IManipulatable
 
     public void PlayActivateSound() { if (audioSource) audioSource.Play(); }
 
-    public void OnManipulateBegin() => TouchControls.Instance.IsLookAllowed = false;
+    public void OnManipulateBegin() => FindObjectOfType<Crosshair3D>().SetCrosshairGrabbed(true);
 
-    public void OnManipulateEnd() => TouchControls.Instance.IsLookAllowed = true;
+    public void OnManipulateEnd() => FindObjectOfType<Crosshair3D>().SetCrosshairGrabbed(false);
 }

@@ -181,6 +181,8 @@ public class JobTests1 : GameTest
     {
         Play("main", "tap PrinterButton\nwait 0.6");
         Assert.Equal(WidgetMode.Locked, Get<PrinterButton>("PrinterButton").mode);
+        Do("tap PrinterButton");
+        Assert.False(Audio("PrinterButton").isPlaying);
         Do(HammerInHand + "\ntap Printer");
         Assert.Contains(new[] { "ImpactLeft", "ImpactRight" }, n => Get<ParticleSystem>(n).isPlaying);
         Assert.True(On("PrinterDamaged"));
@@ -197,6 +199,8 @@ public class JobTests1 : GameTest
         Assert.False(Get<Renderer>("ImpactLeftDebris").enabled);
         Do("key Escape");
         Assert.True(Get<Renderer>("ImpactLeftDebris").enabled);
+        Do("wait 8\ntap\nwait 1.5\ntap HammerSlot\nwait 0.5\ntap ResetSwitch");
+        Assert.Equal(Game.Mode.Restarting, Mode);
     }
 
     [Fact]
@@ -385,6 +389,8 @@ public class JobTests1 : GameTest
         Near(card.transform.position, start);
         Assert.Equal("", card.PunchcardCode);
         Assert.False(card.IsRevealed);
+        Do("call Punchcard Reveal\nwait 3.1\ntap Punchcard\nwait 0.3\ncall EndingMenu DoEndingCoffee 0\nwait 1.1");
+        Near(card.transform.position, start);
     }
 
     [Fact]
@@ -409,6 +415,8 @@ public class JobTests1 : GameTest
         Assert.Equal(WidgetMode.Locked, Get<TenDigitKeypad>("TenDigitKeypad").mode);
         Do("tap WordWheel1");
         Assert.Equal(1, wheels[0].index);
+        Do("tap TenDigitKeypad");
+        Assert.Equal(WidgetMode.Revealed, Get<Widget>("Key").mode);
     }
 
     [Fact]
@@ -416,9 +424,12 @@ public class JobTests1 : GameTest
     {
         Play("main", "drag -85 0 ThrowSwitch");
         Assert.Equal(ThrowSwitch.State.Left, Get<ThrowSwitch>("ThrowSwitch").state);
+        Assert.Equal(0f, Find("MainCamera").transform.eulerAngles.y); // the view does not turn while scrubbing
         Do("wait 1");
         Assert.Equal("-99: 99: 9999", Txt("TimeText"));
         Assert.Equal(Ending.Past, EndingNow);
+        Do("wait 12\ntap\nwait 1.5\ntap ResetSwitch\nwait 2");
+        Assert.Equal(" 08: 12: 1984", Txt("TimeText"));
     }
 
     [Fact]
@@ -451,5 +462,7 @@ public class JobTests1 : GameTest
         Assert.Equal(WidgetMode.Locked, Get<WingsPanelWidget>("WingsPanel").mode);
         Do("tap Diamond");
         Assert.Null(Pointer.AttachedHoldable);
+        Do("tap ResetSwitch\nwait 2\ncall D4Drawer Open\nwait 0.6");
+        Assert.True(diamond.IsRevealed);
     }
 }

@@ -22,6 +22,8 @@ public class ColorCorrection : MonoBehaviour {
 
     private Material material;
 
+    private Tween lutTween;
+
 	private bool isEnabled = true;
 
     public Texture3D CurrentLUT {
@@ -109,13 +111,16 @@ public class ColorCorrection : MonoBehaviour {
 		if (!_instance.isEnabled) {
 			return;
 		}
-        _instance.DOKill(false);
+        _instance.lutTween.Kill(false);
         var targetInterpolation = _instance.AssignNextAvailableSlot(newLut);
         if (time == 0 && delay == 0) {
             _instance.LutInterpolation = targetInterpolation;
+            if (callback != null) {
+                callback();
+            }
             return;
         }
-        DOTween.To(() => _instance.LutInterpolation, x => _instance.LutInterpolation = x, targetInterpolation, time)
+        _instance.lutTween = DOTween.To(() => _instance.LutInterpolation, x => _instance.LutInterpolation = x, targetInterpolation, time)
             .SetUpdate(true)
             .SetDelay(delay)
             .SetEase(easing)

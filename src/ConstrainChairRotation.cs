@@ -25,7 +25,7 @@ public class ConstrainChairRotation : MonoBehaviour {
         var localPosition = center.position;
         var targetToPlayer = new Vector2(localPosition.x, localPosition.z) - new Vector2(transform.position.x, transform.position.z);
         var sqrMagnitude = targetToPlayer.sqrMagnitude;
-        if (sqrMagnitude > maxUpdateDistance)
+        if (sqrMagnitude > maxUpdateDistance * maxUpdateDistance)
         {
             return;
         }

@@ -51,10 +51,10 @@ public class CreditsScreen : NukeObject {
             SetTitle(credits[i].Title);
             FadeTextTo(1, transitionTime);
             credits[i].FadeIconTo(1, transitionTime);
-            yield return new WaitForSeconds(stayTime + titleTransitionTime);
+            yield return new WaitForSeconds(stayTime + transitionTime);
             FadeTextTo(0, transitionTime);
             credits[i].FadeIconTo(0, transitionTime);
-            yield return new WaitForSeconds(titleTransitionTime);
+            yield return new WaitForSeconds(transitionTime);
         }
 
 

@@ -73,8 +73,8 @@ public class EffectsPlatform : MonoBehaviour {
             if (targetedPlatformMask > (int)HardwareType) {
                 return true;
             }
-        } else {
-            if ((targetedPlatformMask & (int)HardwareType) != 0) {
+        } else if (comparisonType != PlatformComparison.BetterThan) {
+            if (((targetedPlatformMask & (int)HardwareType) != 0) != (comparisonType == PlatformComparison.Not)) {
                 return true;
             }
         }

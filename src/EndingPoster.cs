@@ -83,6 +83,7 @@ public class EndingPoster : MonoBehaviour
         seq.Append(ghost.material.DOFade(0.1f, 0.5f).SetEase(Ease.OutSine));
         seq.Append(ghost.material.DOFade(1.0f, 0.5f).SetEase(Ease.OutSine));
         seq.SetLoops(-1);
+        seq.SetTarget(ghost);
         seq.Play();
     }
 

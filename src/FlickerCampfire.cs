@@ -13,9 +13,9 @@ public class FlickerCampfire : MonoBehaviour {
     // Use this for initialization
 	void Start () {
         lm = FindObjectOfType<LightmapInterpolationManager>();
+        startScale = glowSphereRoot.localScale;
         StartCoroutine(OnUpdate());
         lm.EmissiveIntensity = campfireIntensity;
-        startScale = glowSphereRoot.localScale;
 	}
 
     IEnumerator OnUpdate()

@@ -140,6 +140,7 @@ public class PauseMenu : MonoBehaviour
   private void OnDestroy()
   {
     Game.instance.Input.OnLongPausePress -= this.OnLongBackPress;
+    this.tweener.Kill();
 
     Camera cam = Camera.main;
     if ( cam != null )

@@ -141,19 +141,19 @@ public class SceneLighting : MonoBehaviour {
     public static void StartDarkRoom(float time = .5f, float delay = 0f){
         _instance.DOKill();
         var target = _instance.SetThemeToAvailableSlot(_instance.DarkRoom);
-        DOTween.To(() => _instance.lightmapInterpolation.ThemeCrossfade, x => _instance.lightmapInterpolation.ThemeCrossfade = x, target, time).SetDelay(delay);
+        DOTween.To(() => _instance.lightmapInterpolation.ThemeCrossfade, x => _instance.lightmapInterpolation.ThemeCrossfade = x, target, time).SetDelay(delay).SetTarget(_instance);
     }
 
     public static void StartOverheadLighting(float time = .5f, float delay = 0f){
         _instance.DOKill();
         var target = _instance.SetThemeToAvailableSlot(_instance.OverheadLighting);
-        DOTween.To(() => _instance.lightmapInterpolation.ThemeCrossfade, x => _instance.lightmapInterpolation.ThemeCrossfade = x, target, time).SetDelay(delay);
+        DOTween.To(() => _instance.lightmapInterpolation.ThemeCrossfade, x => _instance.lightmapInterpolation.ThemeCrossfade = x, target, time).SetDelay(delay).SetTarget(_instance);
     }
 
     public static void FlickerLights(float time){
         _instance.DOKill();
         var target = _instance.SetThemeToAvailableSlot(_instance.DarkRoom);
-        DOTween.To(() => _instance.lightmapInterpolation.ThemeCrossfade, x => _instance.lightmapInterpolation.ThemeCrossfade = x, target, time).SetEase(Ease.OutBounce).OnComplete(delegate {
+        DOTween.To(() => _instance.lightmapInterpolation.ThemeCrossfade, x => _instance.lightmapInterpolation.ThemeCrossfade = x, target, time).SetEase(Ease.OutBounce).SetTarget(_instance).OnComplete(delegate {
             _instance.lightmapInterpolation.ThemeCrossfade = 1f - target;
         });
     }

@@ -57,6 +57,7 @@ public class SceneObjectToggler : MonoBehaviour
         {
             rend.enabled = true;
         }
+        cachedRenderers.Clear();
 
         foreach (Text txt in cachedText)
         {

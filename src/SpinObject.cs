@@ -50,7 +50,7 @@ public class SpinObject : MonoBehaviour
 			// Clamping keeps the timer at or above zero, so t never passes 1.
 			accelerationTimer -= Mathf.Min( accelerationTimer, Time.deltaTime );
 			// E.g. 0 to 90 over 1s: after 0.25s the timer is 0.75, t is 0.25, speed 22.5.
-			float t = 1f - (accelerationTimer / timeToMaxSpeed);
+			float t = timeToMaxSpeed > 0 ? 1f - (accelerationTimer / timeToMaxSpeed) : 1f;
 			currentSpeed = Mathf.Lerp( fromSpeed, Speed, t );			
 		}
 

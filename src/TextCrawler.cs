@@ -151,5 +151,10 @@ public class TextCrawler : MonoBehaviour
         text = newText;
         letterDisplayDuration = newDisplayTime;
         letterIdx = 0;
+        foreach (Text txt in textObjects)
+        {
+            txt.text = string.Empty;
+        }
+        enabled = true;
     }
 }

@@ -51,7 +51,7 @@ public class ThrowSwitch : Widget
 
     private void LateUpdate()
     {
-        if (IsScrubbing)
+        if (IsScrubbing && scrubBegan)
         {
             if (Game.instance.Input.IsNewAcceptButtonUp)
             {

@@ -131,7 +131,7 @@ public class TouchControls : MonoBehaviour
                             m_hasMoved = true;
                             m_tapCoordinates = new Vector3(touch.position.x, touch.position.y, Camera.main.nearClipPlane);
 
-                            if (!m_crosshair.IsGrabbed)
+                            if (m_crosshair == null || !m_crosshair.IsGrabbed)
                             {
                                 float fovScale = FOVScale;
                                 int yawScale = 1500;

@@ -170,6 +170,7 @@ namespace DG.Tweening
     {
         static T S<T>(T t, System.Action<Tween> a) where T : Tween { a(t); return t; }
         internal static Tweener On(this Tweener t, object target) => S(t, x => x.target = target);
+        public static T SetTarget<T>(this T t, object target) where T : Tween => S(t, x => x.target = target);
         public static T SetEase<T>(this T t, Ease ease) where T : Tween => S(t, x => x.ease = ease);
         public static T SetDelay<T>(this T t, float delay) where T : Tween => S(t, x => x.delay = delay);
         public static T SetUpdate<T>(this T t, bool isIndependentUpdate) where T : Tween => S(t, x => x.unscaled = isIndependentUpdate);

@@ -38,6 +38,8 @@ public class JobTests1 : GameTest
         Do("wait 2");
         Assert.Equal("Tap to continue", Txt("TapContinueText"));
         Assert.Equal("Version 1.0", Txt("Version"));
+        Do("call StaySeated CrawlText Hello 0.5\nwait 1.5");
+        Assert.Equal("Hello", Txt("StaySeatedText"));
         Assert.Equal("title", Scene);
         Do("tap\nwait 2.5");
         Assert.True(On("TouchUI"));
@@ -74,6 +76,13 @@ public class JobTests1 : GameTest
         PlayerPrefs.SetInt("InvertControls", 1);
         Play("main", "drag 0 100");
         Assert.InRange(Find("MainCamera").transform.eulerAngles.x, 300f, 359f);
+
+        Play("title"); // a scene with no crosshair
+        Object.DestroyImmediate(Find("Crosshair"));
+        Object.DestroyImmediate(Get<TouchControls>("MainCamera"));
+        Find("MainCamera").AddComponent<TouchControls>();
+        Do("wait 0.1\ndrag 100 0");
+        Assert.Equal(242.8f, Find("MainCamera").transform.eulerAngles.y, 1);
     }
 
     [Fact]
@@ -438,7 +447,7 @@ public class JobTests1 : GameTest
         Play("main", "drag -30 0 ThrowSwitch");
         var sw = Get<ThrowSwitch>("ThrowSwitch");
         Assert.InRange(sw.animator.GetCurrentAnimatorStateInfo(0).normalizedTime, 0.3f, 0.499f); // let go left of the middle: springing back
-        Do("wait 0.5");
+        Do("drag -300 0\nwait 0.5");
         Assert.Equal(WidgetMode.Revealed, sw.mode);
         Assert.Equal(ThrowSwitch.State.Center, sw.state);
         Assert.Equal(Game.Mode.Playing, Mode);

@@ -69,6 +69,10 @@ public class JobTests2 : GameTest
         Assert.False(Find("PosterShowcase").activeSelf || Find("PosterNuke_GHOST").activeSelf);
         Assert.True(Find("PosterNuke").activeSelf);
         Assert.Same(Asset("LightOn"), Get<MeshRenderer>("LightNuke").sharedMaterial);
+        var ghost = Get<MeshRenderer>("PosterNuke_GHOST").material;
+        float alpha = ghost.color.a;
+        Do("wait 0.3");
+        Assert.Equal(alpha, ghost.color.a);
     }
 
     [Fact]
@@ -221,9 +225,13 @@ public class JobTests2 : GameTest
         Assert.InRange(G("_LutInterpolation"), .3f, .7f);
         Do("wait 0.6");
         Assert.Equal(1f, G("_LutInterpolation"));
-        Do("call ColorCorrection ResetLUT");
+        bool called = false;
+        ColorCorrection.ResetLUT(callback: () => called = true);
+        Assert.True(called);
         Assert.Equal(0f, G("_LutInterpolation"));
         Assert.Same(Asset("NeutralLUT"), Tex("_LutA"));
+        Do("call ColorCorrection SetLUT SepiaLUT 2\nwait 0.5\ncall ColorCorrection ResetLUT\nwait 2");
+        Assert.Equal(0f, G("_LutInterpolation"));
         Do("wait 0.1");
         var effect = Get<ColorCorrectionEffect>("MainCamera");
         Assert.NotNull(effect.material);
@@ -270,6 +278,8 @@ public class JobTests2 : GameTest
         Assert.Equal(Camera.main.transform.eulerAngles.y, light.transform.eulerAngles.y, 1);
         Do("call SceneLighting StartOverheadLighting\nwait 0.6");
         Assert.Equal(0f, G("_LightmapTransition"));
+        Do("call SceneLighting StartDarkRoom 2\nwait 0.5\ncall SceneLighting StartOverheadLighting 0.2\nwait 2");
+        Assert.Equal(0f, G("_LightmapTransition"));
         Assert.Equal(1f, light.GetComponent<Light>().intensity, 3);
         Do("call SceneLighting StartRedAlert\nwait 0.8");
         Assert.Same(Asset("RedAlertLightmap"), Tex("_LightmapA"));
@@ -311,6 +321,9 @@ public class JobTests2 : GameTest
         Assert.False(EffectsPlatform.PlatformMatch(EffectsPlatform.PlatformHardware.HighEnd, EffectsPlatform.PlatformComparison.BetterThan));
         Assert.True(EffectsPlatform.PlatformMatch(EffectsPlatform.PlatformHardware.HighEnd, EffectsPlatform.PlatformComparison.WorseThan));
         Assert.False(EffectsPlatform.PlatformMatch(EffectsPlatform.PlatformHardware.LowEnd, EffectsPlatform.PlatformComparison.WorseThan));
+        Assert.False(EffectsPlatform.PlatformMatch(EffectsPlatform.PlatformHardware.LowEnd, EffectsPlatform.PlatformComparison.BetterThan));
+        Assert.False(EffectsPlatform.PlatformMatch(EffectsPlatform.PlatformHardware.LowEnd, EffectsPlatform.PlatformComparison.Not));
+        Assert.True(EffectsPlatform.PlatformMatch(EffectsPlatform.PlatformHardware.HighEnd, EffectsPlatform.PlatformComparison.Not));
         Assert.True(EffectsPlatform.PlatformMatch(2 | 8));
         Assert.False(EffectsPlatform.PlatformMatch(1 | 4 | 8));
     }
@@ -345,6 +358,8 @@ public class JobTests2 : GameTest
         Assert.InRange(Mathf.DeltaAngle(a, b), 40f, 50f);
         Do("wait 0.5");
         Assert.Equal(b, fan.eulerAngles.y);
+        Do("call CeilingFan SetNewSpeed 90 0\nwait 0.5");
+        Assert.Equal(45f, Mathf.DeltaAngle(b, fan.eulerAngles.y), 1);
         var blink = Get<MeshRenderer>("BlinkLight");
         int flips = 0;
         for (int i = 0; i < 60; i++) { bool was = blink.enabled; Do("wait 0.1"); if (blink.enabled != was) flips++; }
@@ -423,6 +438,8 @@ public class JobTests2 : GameTest
         Assert.False(Get<MeshRenderer>("DemonPainting").enabled);
         Do("call SceneObjectToggler RestoreHappyDemonRenderers");
         Assert.True(Get<MeshRenderer>("DemonPainting").enabled);
+        Do("call SceneObjectToggler HideHappyDemonRenderers\ncall SceneObjectToggler HideScene\ncall SceneObjectToggler RestoreScene");
+        Assert.False(Get<MeshRenderer>("DemonPainting").enabled);
     }
 
     [Fact]

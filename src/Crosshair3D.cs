@@ -148,7 +148,7 @@ public class Crosshair3D : MonoBehaviour, IPointer
         toolForward.Normalize();
 
         //Figure out the FOV scale so things aren't massive in VR
-        var fovScale = Camera.main.fieldOfView / 60f;
+        var fovScale = TouchControls.FOVScale;
 
         var offset = toolForward *
                      toolParams.held.distFromEye +

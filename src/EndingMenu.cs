@@ -100,7 +100,7 @@ public class EndingMenu : MonoBehaviour {
         var crosshair = FindObjectOfType<Crosshair3D>();
         var meshrenderer = crosshair.GetComponent<MeshRenderer>();
         meshrenderer.enabled = !meshrenderer.enabled;
-        PlayerPrefs.SetInt("ShowCrosshair", (meshrenderer.enabled ? 1 : 0));
+        PlayerPrefs.SetInt(Crosshair3D.enabledCrosshairKey, (meshrenderer.enabled ? 1 : 0));
     }
 
     public void ToggleFPSCounter() {

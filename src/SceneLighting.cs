@@ -265,7 +265,7 @@ public class SceneLighting : MonoBehaviour {
         ColorCorrection._instance.DOPause();
         RenderSettings.fog = true;
         RenderSettings.fogMode = FogMode.Linear;
-        DOTween.To(()=> RenderSettings.fogColor, c => RenderSettings.fogColor = c, new Color(.07058824f, .12941177f, .078431375f), duration).SetUpdate(true);
+        DOTween.To(()=> RenderSettings.fogColor, c => RenderSettings.fogColor = c, PauseMenu.PauseMenuColor, duration).SetUpdate(true);
         DOTween.To(()=> RenderSettings.fogStartDistance, c => RenderSettings.fogStartDistance = c, 0f, duration).SetUpdate(true);
         DOTween.To(()=> RenderSettings.fogEndDistance, c => RenderSettings.fogEndDistance = c, 0f, duration).SetUpdate(true).OnComplete(delegate {
             if(onComplete != null){

@@ -95,7 +95,7 @@ public class Crosshair3D : MonoBehaviour, IPointer
 	// Update is called once per frame
 	void LateUpdate ()
     {
-        var heldRay = UpdateCameraRay();
+        UpdateCameraRay();
 
         if (AttachedHoldable && AttachedHoldable.IsIdle && AttachedHoldable.toolParams.enabled)
         {
@@ -121,7 +121,7 @@ public class Crosshair3D : MonoBehaviour, IPointer
         var tweenAlpha = heldParams.tweenPercentagePerFrame;
 
         heldParams.tweenPercentagePerFrame = 100f;
-        var heldRay = UpdateCameraRay();
+        UpdateCameraRay();
 
         var lookAtPoint = EyeTransform.position + EyeTransform.forward * 100f;
         UpdateAttachedHoldablePosition(AttachedHoldable, EyeTransform, lookAtPoint);

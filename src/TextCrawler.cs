@@ -116,7 +116,7 @@ public class TextCrawler : MonoBehaviour
             loopingTextSound.Play();
         }
 
-        letterTimer = letterDisplayDuration / (float)text.Length;
+        letterTimer = letterDisplayDuration / text.Length;
 
         if (variancePercentage > 0)
         {

@@ -295,8 +295,7 @@ namespace UnityEngine
         }
         public Coroutine StartCoroutine(string methodName, object value = null)
         {
-            var c = StartCoroutine((IEnumerator)Find(GetType(), methodName).Invoke(this, value == null ? null : new[] { value }));
-            return c;
+            return StartCoroutine((IEnumerator)Find(GetType(), methodName).Invoke(this, value == null ? null : new[] { value }));
         }
         void Stop(Func<Coroutine, bool> match)
         {

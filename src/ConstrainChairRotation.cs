@@ -22,8 +22,8 @@ public class ConstrainChairRotation : MonoBehaviour {
     void Update()
     {
         var center = Camera.main.transform;
-        var localPosition = center.position;
-        var targetToPlayer = new Vector2(localPosition.x, localPosition.z) - new Vector2(transform.position.x, transform.position.z);
+        var cameraPosition = center.position;
+        var targetToPlayer = new Vector2(cameraPosition.x, cameraPosition.z) - new Vector2(transform.position.x, transform.position.z);
         var sqrMagnitude = targetToPlayer.sqrMagnitude;
         if (sqrMagnitude > maxUpdateDistance * maxUpdateDistance)
         {

@@ -291,16 +291,16 @@ public class LightmapInterpolationManager : MonoBehaviour
 
         if (dynamicDirectional != null)
         {
-            var theme = ThemeCrossfade;
+            var crossfade = ThemeCrossfade;
 
             dynamicDirectional.enabled = true;
 
-            dynamicDirectional.color = Color.Lerp(dirA.color, dirB.color, theme);
-            constraint.DefaultOrientation = Vector3.Lerp(dirA.transform.eulerAngles, dirB.transform.eulerAngles, theme);
+            dynamicDirectional.color = Color.Lerp(dirA.color, dirB.color, crossfade);
+            constraint.DefaultOrientation = Vector3.Lerp(dirA.transform.eulerAngles, dirB.transform.eulerAngles, crossfade);
 
             // DynamicDirectionalIntensity is set only in each theme's Awake during play. All
             // Awakes at scene load run before this Start.
-            dynamicDirectional.intensity = Mathf.Lerp(ThemeA.DynamicDirectionalIntensity, ThemeB.DynamicDirectionalIntensity, theme);
+            dynamicDirectional.intensity = Mathf.Lerp(ThemeA.DynamicDirectionalIntensity, ThemeB.DynamicDirectionalIntensity, crossfade);
         }
     }
 

@@ -68,28 +68,28 @@ public class Punchcard : Holdable
   private void SetPunchcardCode()
   {
     StringBuilder punchcardCode = new StringBuilder();
-    List<int> rowsToLight = new List<int>();
+    List<int> segmentsToLight = new List<int>();
     for ( int i = 0; i < PUNCHCARD_CODE_LENGTH; i++ )
     {
-      rowsToLight.Clear();
+      segmentsToLight.Clear();
 
-      int numWidgetsToLight = UnityEngine.Random.Range( 1, 4 );
-      punchcardCode.Append( numWidgetsToLight );
+      int numSegmentsToLight = UnityEngine.Random.Range( 1, 4 );
+      punchcardCode.Append( numSegmentsToLight );
       GameObject row = punchcardRows[i];
       Renderer[] rowSegments = row.GetComponentsInChildren<Renderer>();
-      for ( int j = 0; j < numWidgetsToLight; j++ )
+      for ( int j = 0; j < numSegmentsToLight; j++ )
       {
         int segmentSelector;
         do
         {
           segmentSelector = UnityEngine.Random.Range( 0, 4 );
-        } while ( rowsToLight.Contains( segmentSelector ) );
-        rowsToLight.Add( segmentSelector );
+        } while ( segmentsToLight.Contains( segmentSelector ) );
+        segmentsToLight.Add( segmentSelector );
       }
 
       for ( int j = 0; j < rowSegments.Length; j++ )
       {
-        rowSegments[j].material = rowsToLight.Contains( j ) ? litMaterial : dimMaterial;
+        rowSegments[j].material = segmentsToLight.Contains( j ) ? litMaterial : dimMaterial;
       }
     }
 

@@ -153,15 +153,15 @@ public class TouchControls : MonoBehaviour
                 if (SceneManager.GetActiveScene().name != "title")
                 {
                     Touch firstTouch = Input.GetTouch(0);
-                    Touch seconeTouch = Input.GetTouch(1);
+                    Touch secondTouch = Input.GetTouch(1);
 
-                    if (seconeTouch.phase == TouchPhase.Began)
+                    if (secondTouch.phase == TouchPhase.Began)
                     {
-                        m_touchDistanceSqr = (seconeTouch.position - firstTouch.position).sqrMagnitude;
+                        m_touchDistanceSqr = (secondTouch.position - firstTouch.position).sqrMagnitude;
                     }
-                    else if (firstTouch.phase == TouchPhase.Moved || seconeTouch.phase == TouchPhase.Moved)
+                    else if (firstTouch.phase == TouchPhase.Moved || secondTouch.phase == TouchPhase.Moved)
                     {
-                        float currTouchDistance = (seconeTouch.position - firstTouch.position).sqrMagnitude;
+                        float currTouchDistance = (secondTouch.position - firstTouch.position).sqrMagnitude;
 
                         float touchDistanceDelta = currTouchDistance - m_touchDistanceSqr;
                         Camera.main.fieldOfView = Mathf.Clamp(Camera.main.fieldOfView - touchDistanceDelta * 0.00005f, 10, FOV_MAX);

@@ -1,8 +1,8 @@
+/// <summary>
+/// Curve used when easing a value from start to end.
+/// </summary>
 public enum EasingType
 {
-	/// <summary>
-	/// Curve used when easing a value from start to end.
-	/// </summary>
 	Step,
 	Linear,
 	Sine,

@@ -1,11 +1,11 @@
 using UnityEngine;
 
 namespace DigitalOpus.MB.Core{
+    /// <summary>
+    /// Which packer builds texture atlases.
+    /// </summary>
     public enum MB2_PackingAlgorithmEnum
     {
-        /// <summary>
-        /// Which packer builds texture atlases.
-        /// </summary>
         UnitysPackTextures, MeshBakerTexturePacker, MeshBakerTexturePacker_Fast
     }
 }

@@ -7,7 +7,7 @@ using UnityEngine.VR;
 using Xunit;
 using Recorder = UnityEngine.Analytics.Analytics;
 
-public class JobTests2 : GameTest
+public class RunAndEffectJobTests : GameTest
 {
     class AllowAllEnding : BaseEnding
     {

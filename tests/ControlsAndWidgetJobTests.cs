@@ -5,7 +5,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-public class JobTests1 : GameTest
+public class ControlsAndWidgetJobTests : GameTest
 {
     const string HammerInHand = "call HammerDrawer Reveal\ncall Hammer Reveal\nwait 1\ntap Hammer\nwait 0.3";
     const string DrawerPried = HammerInHand + "\ntap DrawerHammerTarget\nwait 1.5\ntap HammerSlot\nwait 0.5";

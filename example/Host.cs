@@ -76,33 +76,33 @@ public static class Host
 
     static Vector2 Centre => new Vector2(Screen.width / 2f, Screen.height / 2f);
 
-    static Touch T(Vector2 p, TouchPhase ph, Vector2 d = default, int id = 0) =>
+    static Touch TouchAt(Vector2 p, TouchPhase ph, Vector2 d = default, int id = 0) =>
         new Touch { fingerId = id, position = p, deltaPosition = d, phase = ph };
 
     static void Frame(params Touch[] t) { Input.SetTouches(t); EngineLoop.Step(); }
 
     static void Press(Vector2 p, float s)
     {
-        Frame(T(p, TouchPhase.Began));
-        for (float t = 0; t < s; t += EngineLoop.FrameTime) Frame(T(p, TouchPhase.Stationary));
-        Frame(T(p, TouchPhase.Ended));
+        Frame(TouchAt(p, TouchPhase.Began));
+        for (float t = 0; t < s; t += EngineLoop.FrameTime) Frame(TouchAt(p, TouchPhase.Stationary));
+        Frame(TouchAt(p, TouchPhase.Ended));
         Frame();
     }
 
     static void Drag(Vector2 p, Vector2 d)
     {
-        Frame(T(p, TouchPhase.Began));
-        for (int i = 0; i < 10; i++) { p += d / 10; Frame(T(p, TouchPhase.Moved, d / 10)); }
-        Frame(T(p, TouchPhase.Ended));
+        Frame(TouchAt(p, TouchPhase.Began));
+        for (int i = 0; i < 10; i++) { p += d / 10; Frame(TouchAt(p, TouchPhase.Moved, d / 10)); }
+        Frame(TouchAt(p, TouchPhase.Ended));
         Frame();
     }
 
     static void Pinch(float d)
     {
         Vector2 c = Centre, r = new Vector2(Screen.width / 4f, 0), s = new Vector2(d / 20, 0);
-        Frame(T(c - r, TouchPhase.Began), T(c + r, TouchPhase.Began, default, 1));
-        for (int i = 0; i < 10; i++) { r += s; Frame(T(c - r, TouchPhase.Moved, -s), T(c + r, TouchPhase.Moved, s, 1)); }
-        Frame(T(c - r, TouchPhase.Ended), T(c + r, TouchPhase.Ended, default, 1));
+        Frame(TouchAt(c - r, TouchPhase.Began), TouchAt(c + r, TouchPhase.Began, default, 1));
+        for (int i = 0; i < 10; i++) { r += s; Frame(TouchAt(c - r, TouchPhase.Moved, -s), TouchAt(c + r, TouchPhase.Moved, s, 1)); }
+        Frame(TouchAt(c - r, TouchPhase.Ended), TouchAt(c + r, TouchPhase.Ended, default, 1));
         Frame();
     }
 
@@ -130,7 +130,7 @@ public static class Host
     {
         var go = Find(name);
         var targets = go ? go.GetComponents<Component>().Cast<object>().Prepend(go) : new object[] { null };
-        var type = go ? null : Ty(name);
+        var type = go ? null : FindType(name);
         foreach (var t in targets)
             foreach (var m in (t?.GetType() ?? type).GetMethods(All).Where(m => m.Name == method))
             {
@@ -185,12 +185,12 @@ public static class Host
 
     static readonly string[] Keep = { "enabled", "clip", "isPlaying", "loop", "text", "color", "fillAmount", "fieldOfView", "intensity", "sharedMaterial", "speed", "size" };
 
-    static Type Ty(string n) => typeof(Game).Assembly.GetType(n) ?? typeof(Object).Assembly.GetType("UnityEngine." + n) ?? throw new Exception("no object or type " + n);
+    static Type FindType(string n) => typeof(Game).Assembly.GetType(n) ?? typeof(Object).Assembly.GetType("UnityEngine." + n) ?? throw new Exception("no object or type " + n);
 
     static string Show(string name)
     {
         var go = Find(name);
-        if (!go) return name + ":" + Members(null, Ty(name), BindingFlags.Static);
+        if (!go) return name + ":" + Members(null, FindType(name), BindingFlags.Static);
         var sb = new System.Text.StringBuilder($"{go.name} active={go.activeSelf}/{go.activeInHierarchy} pos={go.transform.position} rot={go.transform.localEulerAngles}");
         foreach (var c in go.GetComponents<Component>())
             if (!(c is Transform)) sb.Append("\n  " + c.GetType().Name + ":" + Members(c, c.GetType(), BindingFlags.Instance));

@@ -82,17 +82,20 @@ namespace DG.Tweening
 
     public abstract class Tweener : Tween { }
 
-    sealed class Tw<T> : Tweener
+    sealed class ValueTweener<T> : Tweener
     {
-        DOGetter<T> get; DOSetter<T> set; T a, b; float dur; System.Func<T, T, float, T> lerp;
+        DOGetter<T> getter; DOSetter<T> setter; T start, end; float duration; System.Func<T, T, float, T> lerp;
 
-        internal Tw(DOGetter<T> g, DOSetter<T> s, T end, float d, System.Func<T, T, float, T> l) { get = g; set = s; b = end; dur = d; lerp = l; }
-        internal override void Begin() { a = get(); }
+        internal ValueTweener(DOGetter<T> getter, DOSetter<T> setter, T end, float duration, System.Func<T, T, float, T> lerp)
+        {
+            this.getter = getter; this.setter = setter; this.end = end; this.duration = duration; this.lerp = lerp;
+        }
+        internal override void Begin() { start = getter(); }
         internal override float Loop(float dt)
         {
-            float r = (pos += dt) - dur, t = r >= 0 ? 1 : pos / dur;
+            float r = (pos += dt) - duration, t = r >= 0 ? 1 : pos / duration;
             if (loopType == LoopType.Yoyo && done % 2 == 1) t = 1 - t;
-            set(lerp(a, b, Eval(ease, t)));
+            setter(lerp(start, end, Eval(ease, t)));
             return r >= 0 ? r : -1;
         }
     }
@@ -147,7 +150,7 @@ namespace DG.Tweening
                     }
         }
 
-        static Tweener Make<T>(DOGetter<T> g, DOSetter<T> s, T e, float d, System.Func<T, T, float, T> l) => new Tw<T>(g, s, e, d, l);
+        static Tweener Make<T>(DOGetter<T> g, DOSetter<T> s, T e, float d, System.Func<T, T, float, T> l) => new ValueTweener<T>(g, s, e, d, l);
         public static Tweener To(DOGetter<float> getter, DOSetter<float> setter, float endValue, float duration) => Make(getter, setter, endValue, duration, (a, b, t) => a + (b - a) * t);
         public static Tweener To(DOGetter<Vector3> getter, DOSetter<Vector3> setter, Vector3 endValue, float duration) => Make(getter, setter, endValue, duration, (a, b, t) => a + (b - a) * t);
         public static Tweener To(DOGetter<Color> getter, DOSetter<Color> setter, Color endValue, float duration) => Make(getter, setter, endValue, duration, (a, b, t) => a + (b - a) * t);
@@ -168,17 +171,17 @@ namespace DG.Tweening
 
     public static class TweenSettingsExtensions
     {
-        static T S<T>(T t, System.Action<Tween> a) where T : Tween { a(t); return t; }
-        internal static Tweener On(this Tweener t, object target) => S(t, x => x.target = target);
-        public static T SetTarget<T>(this T t, object target) where T : Tween => S(t, x => x.target = target);
-        public static T SetEase<T>(this T t, Ease ease) where T : Tween => S(t, x => x.ease = ease);
-        public static T SetDelay<T>(this T t, float delay) where T : Tween => S(t, x => x.delay = delay);
-        public static T SetUpdate<T>(this T t, bool isIndependentUpdate) where T : Tween => S(t, x => x.unscaled = isIndependentUpdate);
-        public static T SetLoops<T>(this T t, int loops, LoopType loopType = LoopType.Restart) where T : Tween => S(t, x => { x.loops = loops; x.loopType = loopType; });
-        public static T OnStart<T>(this T t, TweenCallback action) where T : Tween => S(t, x => x.onStart = action);
-        public static T OnUpdate<T>(this T t, TweenCallback action) where T : Tween => S(t, x => x.onUpdate = action);
-        public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween => S(t, x => x.onComplete = action);
-        public static T Play<T>(this T t) where T : Tween => S(t, x => x.paused = false);
+        static T Configure<T>(T t, System.Action<Tween> a) where T : Tween { a(t); return t; }
+        internal static Tweener On(this Tweener t, object target) => Configure(t, x => x.target = target);
+        public static T SetTarget<T>(this T t, object target) where T : Tween => Configure(t, x => x.target = target);
+        public static T SetEase<T>(this T t, Ease ease) where T : Tween => Configure(t, x => x.ease = ease);
+        public static T SetDelay<T>(this T t, float delay) where T : Tween => Configure(t, x => x.delay = delay);
+        public static T SetUpdate<T>(this T t, bool isIndependentUpdate) where T : Tween => Configure(t, x => x.unscaled = isIndependentUpdate);
+        public static T SetLoops<T>(this T t, int loops, LoopType loopType = LoopType.Restart) where T : Tween => Configure(t, x => { x.loops = loops; x.loopType = loopType; });
+        public static T OnStart<T>(this T t, TweenCallback action) where T : Tween => Configure(t, x => x.onStart = action);
+        public static T OnUpdate<T>(this T t, TweenCallback action) where T : Tween => Configure(t, x => x.onUpdate = action);
+        public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween => Configure(t, x => x.onComplete = action);
+        public static T Play<T>(this T t) where T : Tween => Configure(t, x => x.paused = false);
 
         public static void Kill(this Tween t, bool complete = false)
         {
